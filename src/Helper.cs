@@ -1,0 +1,78 @@
+using System.Security.Cryptography;
+using System.Text;
+public static class Helper
+{
+    private static string hash = "ENCRYPTION_KEY_PLACEHOLDER";
+    private static string hashText = "TEXT_KEY_PLACEHOLDER";
+
+    public static byte[] Encrypt(byte[] input)
+    {
+        byte[] toEncryptArray = input;
+        using (MD5CryptoServiceProvider mD5 = new MD5CryptoServiceProvider())
+        {
+            byte[] key = mD5.ComputeHash(UTF8Encoding.UTF8.GetBytes(hash));
+            using (AesCryptoServiceProvider aes = new AesCryptoServiceProvider
+            {
+                Key = key,
+                Mode = CipherMode.ECB,
+                Padding = PaddingMode.PKCS7
+            })
+            {
+                return aes.CreateEncryptor().TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+            }
+        }
+    }
+    public static byte[] Decrypt(byte[] input)
+    {
+        byte[] toEncryptArray = input;
+        using (MD5CryptoServiceProvider mD5 = new MD5CryptoServiceProvider())
+        {
+            byte[] key = mD5.ComputeHash(UTF8Encoding.UTF8.GetBytes(hash));
+            using (AesCryptoServiceProvider aes = new AesCryptoServiceProvider
+            {
+                Key = key,
+                Mode = CipherMode.ECB,
+                Padding = PaddingMode.PKCS7
+            })
+            {
+                return aes.CreateDecryptor().TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+            }
+        }
+    }
+    public static string EncryptText(string input)
+    {
+        byte[] inputArray = Encoding.ASCII.GetBytes(input);
+        using (MD5CryptoServiceProvider mD5 = new MD5CryptoServiceProvider())
+        {
+            byte[] keyArray = mD5.ComputeHash(UTF8Encoding.UTF8.GetBytes(hashText));
+            using (TripleDESCryptoServiceProvider tdes = new TripleDESCryptoServiceProvider
+            {
+                Key = keyArray,
+                Mode = CipherMode.ECB,
+                Padding = PaddingMode.PKCS7
+            })
+            {
+                byte[] resultArray = tdes.CreateEncryptor().TransformFinalBlock(inputArray, 0, inputArray.Length);
+                return System.Convert.ToBase64String(resultArray, 0, resultArray.Length);
+            }
+        }
+    }
+    public static string DecryptText(string input)
+    {
+        byte[] inputArray = System.Convert.FromBase64String(input);
+        using (MD5CryptoServiceProvider mD5 = new MD5CryptoServiceProvider())
+        {
+            byte[] keyArray = mD5.ComputeHash(UTF8Encoding.UTF8.GetBytes(hashText));
+            using (TripleDESCryptoServiceProvider tdes = new TripleDESCryptoServiceProvider
+            {
+                Key = keyArray,
+                Mode = CipherMode.ECB,
+                Padding = PaddingMode.PKCS7
+            })
+            {
+                byte[] resultArray = tdes.CreateDecryptor().TransformFinalBlock(inputArray, 0, inputArray.Length);
+                return UTF8Encoding.UTF8.GetString(resultArray);
+            }
+        }
+    }
+}
