@@ -61,7 +61,7 @@ public class Activate : MonoBehaviour
     //******************************************************************************************************
     public void Awake()
     {
-        videosPath = string.Format("{0}/Videos", Application.persistentDataPath);
+        videosPath = string.Format("{0}/Videos", Application.streamingAssetsPath);
         Screen.orientation = ScreenOrientation.Portrait;
         Screen.autorotateToLandscapeLeft = false;
         Screen.autorotateToLandscapeRight = false;

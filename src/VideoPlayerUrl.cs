@@ -223,7 +223,7 @@ public class VideoPlayerUrl : MonoBehaviour, IPointerDownHandler, IPointerUpHand
             {
 
                 // This is the lesson currently being downloaded.
-                if (www != null && urlListIndex[currentVideoUrlIndex] == videoIndex)
+                if (www != null && currentVideoUrlIndex < urlListIndex.Count && urlListIndex[currentVideoUrlIndex] == videoIndex)
                 {
                     if (www.downloadProgress > 0f)
                     {
