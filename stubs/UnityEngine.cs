@@ -130,7 +130,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
     }
 
     public class GameObject : Object
@@ -277,15 +276,13 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         volatile bool done;
         public bool isDone { get => done; internal set => done = value; }
@@ -344,7 +341,7 @@ namespace UnityEngine
             Directory.GetFiles(Path.Combine(Folder, path)).OrderBy(f => f).Select(Asset<T>).ToArray();
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -360,7 +357,7 @@ namespace UnityEngine
         public static void Quit() => Player.Quitting = true;
     }
 
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { Portrait = 1 }
 
     public static class SleepTimeout
     {

@@ -13,9 +13,10 @@ public class DownloadTests : SceneTest
     [Fact]
     public void LessonsAreQueuedOnceDownloadedInTurnAndPlayedFromTheirDecryptedCopy()
     {
-        string printed = Run(3, $"tap {Lessons}/Lesson1", "wait 2", $"call {Progress} DownloadVideoButton",
-            $"tap {Lessons}/Lesson2", "wait 1", $"show {Icons}/DownloadWaiting", $"call {Progress} DownloadVideoButton", $"call {Progress} DownloadVideoButton",
-            $"show {Icons}/DownloadWaiting", "wait 6", $"tap {Lessons}/Lesson2", $"tap {Lessons}/Lesson2", "wait 3", $"show {Icons}");
+        string printed = Run(3, $"tap {Lessons}/Lesson1", "wait 2", $"call {Progress} DownloadVideoButton", "wait 2.5",
+            $"tap {Lessons}/Lesson2", "wait 0.5", $"show {Icons}/DownloadWaiting", $"call {Progress} DownloadVideoButton", $"call {Progress} DownloadVideoButton",
+            $"show {Icons}/DownloadWaiting", "wait 3.5", $"tap {Lessons}/Lesson2", $"tap {Lessons}/Lesson2", "wait 3", $"show {Icons}");
+        Assert.Contains("video url = http://127.0.0.1:", printed.Substring(printed.IndexOf("getVideoName Lesson2")));
         Assert.Single(Shown(printed, Icons + "/DownloadWaiting"));
         Assert.Single(Regex.Matches(printed, "urlList.Count = 2"));
         Assert.Contains("urlList url = already exist", printed);
