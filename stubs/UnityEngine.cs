@@ -63,7 +63,7 @@ namespace UnityEngine
                 Send(script, "Start");
             }
             Call(input);
-            foreach (var script in Live<MonoBehaviour>()) Send(script, "Update");
+            Send("Update");
             foreach (var routine in Routines.ToArray()) if (!routine.Finished && routine.Ready) routine.Step();
             Routines.RemoveAll(r => r.Finished);
             if (Pending >= 0) Load(Pending);
