@@ -115,13 +115,13 @@ namespace UnityEngine.Video
             prepareCompleted?.Invoke(this);
         }
 
-        static TagLib.Properties Read(string source)
+        static async Task<TagLib.Properties> Read(string source)
         {
             byte[] data;
             if (source.StartsWith("http://") || source.StartsWith("https://"))
                 using (var client = new HttpClient())
-                using (var response = client.GetAsync(source).Result)
-                    data = response.EnsureSuccessStatusCode().Content.ReadAsByteArrayAsync().Result;
+                using (var response = await client.GetAsync(source))
+                    data = await response.EnsureSuccessStatusCode().Content.ReadAsByteArrayAsync();
             else
                 data = File.ReadAllBytes(source.StartsWith("file://") ? new Uri(source).LocalPath : source);
             using (var file = TagLib.File.Create(new Bytes { Name = source, Data = data }))

@@ -31,7 +31,7 @@ public class CourseTests : SceneTest
     [Fact]
     public void PercentOnlyRisesAndNinetyNineCountsAsAHundredInTheCourseTotal()
     {
-        string printed = Run(2, $"tap {Lessons}/Lesson1", "wait 3.5", $"show {Lessons}/Lesson1",
+        string printed = Run(2, $"tap {Lessons}/Lesson1", "wait 5", $"show {Lessons}/Lesson1",
             $"tap {Lessons}/Lesson2", "wait 2", $"drag {Progress} 5945", "wait 0.2", $"call {Progress} play",
             $"show {Lessons}/Lesson2/Percent", $"show {Icons}/Time", $"call {Progress} play", $"drag {Progress} 0", "wait 0.3",
             $"show {Lessons}/Lesson2/Percent", "show Canvas/Body/MenuContainer/MenuContainer02/Menu");

@@ -9,7 +9,7 @@ public class MenuTests : SceneTest
     [Fact]
     public void EachCourseEntryShowsTheTotalItsCourseSaved()
     {
-        string printed = Run(1, "call MenuManager SceneLoading 2", $"tap {Lessons}/Lesson1", "wait 3.5", "call Manager SceneLoading 1",
+        string printed = Run(1, "call MenuManager SceneLoading 2", $"tap {Lessons}/Lesson1", "wait 5", "call Manager SceneLoading 1",
             "show Canvas/Body/MenuContainer", "call MenuManager SceneLoading 3", "show Manager");
         Assert.Equal("text \"33%\"", Shown(printed, Menu + "Drawing/Percent").Single());
         Assert.Equal("value 100 of 300", Shown(printed, Menu + "Drawing/Progress").Single());

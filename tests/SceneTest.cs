@@ -31,7 +31,7 @@ public abstract class SceneTest
             while (true)
             {
                 var client = listener.AcceptTcpClient();
-                ThreadPool.QueueUserWorkItem(_ => Serve(client));
+                new Thread(() => Serve(client)) { IsBackground = true }.Start();
             }
         }) { IsBackground = true }.Start();
     }
