@@ -61,7 +61,7 @@ public class Activate : MonoBehaviour
     //******************************************************************************************************
     public void Awake()
     {
-        videosPath = string.Format("{0}/Videos", Application.streamingAssetsPath);
+        videosPath = string.Format("{0}/Videos", Application.persistentDataPath);
         Screen.orientation = ScreenOrientation.Portrait;
         Screen.autorotateToLandscapeLeft = false;
         Screen.autorotateToLandscapeRight = false;

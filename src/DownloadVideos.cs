@@ -19,8 +19,8 @@ public class DownloadVideos : MonoBehaviour
     private UnityWebRequest www;
     private void Awake()
     {
-        videosPath = Path.Combine(Application.streamingAssetsPath + "/Videos"); // Path.Combine combines strings into a file path
-        Debug.Log(Path.Combine(Application.streamingAssetsPath + "/Videos"));
+        videosPath = Path.Combine(Application.persistentDataPath + "/Videos"); // Path.Combine combines strings into a file path
+        Debug.Log(Path.Combine(Application.persistentDataPath + "/Videos"));
     }
 
     // Use this for initialization
@@ -80,6 +80,7 @@ public class DownloadVideos : MonoBehaviour
         if (www.isNetworkError || www.isHttpError)
         {
             Debug.Log(www.error);
+            www.Dispose();
         }
         else
         {

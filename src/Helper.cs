@@ -41,7 +41,7 @@ public static class Helper
     }
     public static string EncryptText(string input)
     {
-        byte[] inputArray = Encoding.ASCII.GetBytes(input);
+        byte[] inputArray = Encoding.UTF8.GetBytes(input);
         using (MD5CryptoServiceProvider mD5 = new MD5CryptoServiceProvider())
         {
             byte[] keyArray = mD5.ComputeHash(UTF8Encoding.UTF8.GetBytes(hashText));

@@ -7,8 +7,8 @@ public class MenuContainerManager : MonoBehaviour
     private string videosPath;
     void Start()
     {
-        // Videos are read from StreamingAssets; their cache folder lives beside them.
-        videosPath = Path.Combine(Application.streamingAssetsPath + "/Videos");
+        // Videos are kept in the persistent data folder; their cache folder lives beside them.
+        videosPath = Path.Combine(Application.persistentDataPath + "/Videos");
     }
     public void SceneLoading(int sceneIndex)
     {

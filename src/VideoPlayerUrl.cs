@@ -70,8 +70,9 @@ public class VideoPlayerUrl : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     private int trigger = 2;
     /// <summary>
     /// This is a handshake with the save thread. DownloadFile sets it to 0, and
-    /// DownloadedBytesThread sets it back to 1 once the file is saved. Wait only starts the next
-    /// download while it is 1, so at most one download runs at a time.
+    /// DownloadedBytesThread sets it back to 1 once the file is saved, or DownloadFile does when the
+    /// download fails. Wait only starts the next download while it is 1, so at most one download
+    /// runs at a time.
     /// </summary>
     private int waitkey = 1;
 
@@ -79,7 +80,7 @@ public class VideoPlayerUrl : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     {
         Application.targetFrameRate = 40;
         videoViewer = GameObject.Find("Canvas/Body/VideoPlayer/Video/VideoViewer");
-        videosPath = Path.Combine(Application.streamingAssetsPath + "/Videos");
+        videosPath = Path.Combine(Application.persistentDataPath + "/Videos");
         Debug.Log(videosPath);
         Debug.Log(GameObject.Find("Canvas/Body/ItemsMenu/Content").transform.childCount);
     }
@@ -339,7 +340,7 @@ public class VideoPlayerUrl : MonoBehaviour, IPointerDownHandler, IPointerUpHand
                 loadVideoThread.Abort();
                 loadVideoThread = new Thread(LoadVideoThread);
                 Debug.Log("start loadVideoThread");
-                loadVideoThread.Start();
+                loadVideoThread.Start(videoName);
                 Debug.Log("StartCoroutine(loadFromStorage)");
                 // The coroutine polls for the cache file written by the thread, because the player
                 // cannot be told from the thread itself when the file is ready.
@@ -349,7 +350,7 @@ public class VideoPlayerUrl : MonoBehaviour, IPointerDownHandler, IPointerUpHand
             {
                 loadVideoThread = new Thread(LoadVideoThread);
                 Debug.Log("start loadVideoThread");
-                loadVideoThread.Start();
+                loadVideoThread.Start(videoName);
                 Debug.Log("StartCoroutine(loadFromStorage)");
                 StartCoroutine("LoadFromStorage");
             }
@@ -375,13 +376,15 @@ public class VideoPlayerUrl : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     }
 
     /// <summary>
-    /// Runs off the main thread. It reads the whole encrypted file into memory, decrypts it, and
-    /// writes the result to the cache folder, creating the folder if needed.
+    /// Runs off the main thread. It reads the whole encrypted file of the lesson it was started for
+    /// into memory, decrypts it, and writes the result to the cache folder, creating the folder if
+    /// needed. It writes a .part file and renames it when complete, so an aborted write leaves no
+    /// cache copy.
     /// </summary>
-    private void LoadVideoThread()
+    private void LoadVideoThread(object name)
     {
         Debug.Log("Start video decryption");
-        byte[] videoByte = Helper.Decrypt(File.ReadAllBytes($"{videosPath}/{videoName}"));
+        byte[] videoByte = Helper.Decrypt(File.ReadAllBytes($"{videosPath}/{name}"));
         Debug.Log("video decryption is completed");
         if (!Directory.Exists($"{videosPath}/cache"))
         {
@@ -389,14 +392,15 @@ public class VideoPlayerUrl : MonoBehaviour, IPointerDownHandler, IPointerUpHand
             Debug.Log("cache folder is created");
         }
         Debug.Log("Start write decript video in cache folder");
-        File.WriteAllBytes($"{videosPath}/cache/{videoName}.mp4", videoByte);
+        File.WriteAllBytes($"{videosPath}/cache/{name}.mp4.part", videoByte);
+        File.Move($"{videosPath}/cache/{name}.mp4.part", $"{videosPath}/cache/{name}.mp4");
         Debug.Log("write decript video is completed");
         videoByte = null;
     }
 
     /// <summary>
     /// Checks once a second until the decrypted file exists, then waits one more second before
-    /// preparing playback from it. The file can exist before the thread has finished writing it.
+    /// preparing playback from it. The file only exists once the thread has finished writing it.
     /// </summary>
     IEnumerator LoadFromStorage()
     {
@@ -698,9 +702,6 @@ public class VideoPlayerUrl : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         }
         else if (waitkey == 1)
         {
-            // url is pointed at the queued item, so the current url can change while the queue is
-            // running.
-            url = urlList[currentVideoUrlIndex];
             Debug.Log("currentVideoUrl = " + currentVideoUrlIndex);
             StartCoroutine("DownloadFile");
             StartCoroutine("Wait");
@@ -721,7 +722,7 @@ public class VideoPlayerUrl : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         {
             www.Abort();
         }
-        www = new UnityWebRequest(url);
+        www = new UnityWebRequest(urlList[currentVideoUrlIndex]);
         www.downloadHandler = new DownloadHandlerBuffer();
         // The whole file is buffered in memory before it is encrypted.
         yield return www.SendWebRequest();
@@ -729,6 +730,12 @@ public class VideoPlayerUrl : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         {
             Debug.Log(www.error);
             Debug.Log("file error");
+            // The failed item leaves the queue, so the next one starts and this lesson can be queued
+            // again.
+            urlList.RemoveAt(currentVideoUrlIndex);
+            urlListIndex.RemoveAt(currentVideoUrlIndex);
+            videoNameList.RemoveAt(currentVideoUrlIndex);
+            waitkey = 1;
         }
         else
         {

@@ -347,7 +347,6 @@ namespace UnityEngine
     {
         public static int targetFrameRate { get; set; } = -1;
         public static string persistentDataPath => Path.Combine(Player.Folder, "PersistentData");
-        public static string streamingAssetsPath => Path.Combine(Player.Folder, "StreamingAssets");
 
         public static NetworkReachability internetReachability =>
             NetworkInterface.GetAllNetworkInterfaces().Any(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)

@@ -32,6 +32,15 @@ public class DownloadTests : SceneTest
     }
 
     [Fact]
+    public void AFailedDownloadLeavesTheQueueAndALessonOpenedMeanwhileIsQueuedUnderItsOwnUrl()
+    {
+        string printed = Run(3, $"tap {Lessons}/Lesson3", $"call {Progress} DownloadVideoButton", $"tap {Lessons}/Lesson1", "wait 2.5",
+            $"call {Progress} DownloadVideoButton", "wait 4");
+        Assert.Contains("file error", printed);
+        Assert.Equal(Short, Helper.Decrypt(File.ReadAllBytes(Path.Combine(Videos, "DesignLesson1"))));
+    }
+
+    [Fact]
     public void LosingFocusAndLeavingTheCourseDeleteTheDecryptedCache()
     {
         Directory.CreateDirectory(Videos);

@@ -15,7 +15,7 @@ using Xunit;
 public abstract class SceneTest
 {
     protected const string Icons = "Canvas/Body/VideoPlayer/VideoIcons", Progress = Icons + "/VideoProgress", Lessons = "Canvas/Body/ItemsMenu/Content";
-    protected static readonly string Videos = Path.Combine(Application.streamingAssetsPath, "Videos");
+    protected static readonly string Videos = Path.Combine(Application.persistentDataPath, "Videos");
     static readonly string Data = Path.Combine(Path.GetDirectoryName(new Uri(typeof(SceneTest).Assembly.CodeBase).LocalPath), "data");
     protected static readonly byte[] Short = File.ReadAllBytes(Path.Combine(Data, "short.mp4")), Long = File.ReadAllBytes(Path.Combine(Data, "long.mp4"));
 
