@@ -7,7 +7,6 @@ public static class Helper
 
     public static byte[] Encrypt(byte[] input)
     {
-        byte[] toEncryptArray = input;
         using (MD5CryptoServiceProvider mD5 = new MD5CryptoServiceProvider())
         {
             byte[] key = mD5.ComputeHash(UTF8Encoding.UTF8.GetBytes(hash));
@@ -18,13 +17,12 @@ public static class Helper
                 Padding = PaddingMode.PKCS7
             })
             {
-                return aes.CreateEncryptor().TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+                return aes.CreateEncryptor().TransformFinalBlock(input, 0, input.Length);
             }
         }
     }
     public static byte[] Decrypt(byte[] input)
     {
-        byte[] toEncryptArray = input;
         using (MD5CryptoServiceProvider mD5 = new MD5CryptoServiceProvider())
         {
             byte[] key = mD5.ComputeHash(UTF8Encoding.UTF8.GetBytes(hash));
@@ -35,7 +33,7 @@ public static class Helper
                 Padding = PaddingMode.PKCS7
             })
             {
-                return aes.CreateDecryptor().TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+                return aes.CreateDecryptor().TransformFinalBlock(input, 0, input.Length);
             }
         }
     }
