@@ -717,7 +717,6 @@ public class VideoPlayerUrl : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         waitkey = 0;
         downloadButton.GetComponent<Button>().interactable = (false);
         downloadProgress.SetActive(true);
-        string fileName = Path.Combine(videosPath, videoName);
         if (www != null)
         {
             www.Abort();
